@@ -1,0 +1,279 @@
+using System;
+using System.Runtime.ExceptionServices;
+using System.Runtime.InteropServices;
+using b;
+using msclr.interop;
+using SimpleGXCREFNET_x86;
+using std;
+using vc.cppcli.attributes.c;
+using vc.cppcli.attributes.d;
+using vc.cppcli.attributes.e;
+using vc.cppcli.attributes.f;
+using vc.cppcli.attributes.g;
+using vc.cppcli.attributes.h;
+using vc.cppcli.attributes.i;
+using vc.cppcli.attributes.j;
+using vc.cppcli.modopts.c;
+using vc.cppcli.modopts.d;
+using vc.cppcli.modopts.e;
+using vc.cppcli.modopts.f;
+using vc.cppcli.modopts.g;
+using vc.cppcli.modopts.h;
+using vc.cppcli.modopts.i;
+using vc.cppcli.modopts.j;
+
+namespace SimpleGXC
+{
+	public class MXNET : IDisposable
+	{
+		private unsafe MX* ins;
+
+		public ushort TimeoutSec;
+
+		private void DestroyManaged()
+		{
+			ReleaseNative();
+		}
+
+		private unsafe void ReleaseNative()
+		{
+			MX* native = ins;
+			if (native != null)
+			{
+				Module1.iw(native, 3u);
+			}
+			GC.Collect();
+			GC.KeepAlive(this);
+		}
+
+		public void Free()
+		{
+			GC.Collect();
+			GC.KeepAlive(this);
+		}
+
+		public unsafe ushort SockOpen()
+		{
+			ushort result = (ushort)Module1.mn(ins);
+			GC.KeepAlive(this);
+			return result;
+		}
+
+		public unsafe ushort SockClose()
+		{
+			ushort result = (ushort)Module1.mo(ins);
+			GC.KeepAlive(this);
+			return result;
+		}
+
+		public unsafe ushort ReadDeviceBlock(string dev, uint figs, ref ushort[] dat)
+		{
+			int i = 0;
+			*(ushort*)((long)ins + 66) = TimeoutSec;
+			ushort* buffer = (ushort*)Module1.malloc(figs * 2u);
+			IntPtr devPtr = Marshal.StringToHGlobalAnsi(dev);
+			sbyte* devName = (sbyte*)(void*)devPtr;
+			int result = Module1.mr(ins, devName, (ushort)figs, buffer);
+			i = 0;
+			while ((uint)i < figs)
+			{
+				dat[i] = buffer[i];
+				i++;
+			}
+			Module1.free(buffer);
+			Marshal.FreeHGlobal(devPtr);
+			GC.KeepAlive(this);
+			return (ushort)result;
+		}
+
+		public unsafe ushort ReadDeviceRandom(string[] dev, uint figs, ref ushort[] dat)
+		{
+			int i = 0;
+			int j = 0;
+			*(ushort*)((long)ins + 66) = TimeoutSec;
+			sbyte** names = (sbyte**)Module1.malloc(figs * 4u);
+			i = 0;
+			while ((uint)i < figs)
+			{
+				names[i] = (sbyte*)(void*)Marshal.StringToHGlobalAnsi(dev[i]);
+				i++;
+			}
+			ushort* buffer = (ushort*)Module1.malloc(figs * 2u);
+			int result = Module1.mp(ins, names, (ushort)figs, buffer);
+			i = 0;
+			while ((uint)i < figs)
+			{
+				dat[i] = buffer[i];
+				i++;
+			}
+			Module1.free(buffer);
+			j = 0;
+			while ((uint)j < figs)
+			{
+				Marshal.FreeHGlobal((IntPtr)names[j]);
+				j++;
+			}
+			Module1.free(names);
+			GC.KeepAlive(this);
+			return (ushort)result;
+		}
+
+		public unsafe ushort ReadDeviceRandom(string dev, uint figs, ref ushort[] dat)
+		{
+			int i = 0;
+			*(ushort*)((long)ins + 66) = TimeoutSec;
+			ushort* buffer = (ushort*)Module1.malloc(figs * 2u);
+			IntPtr devPtr = Marshal.StringToHGlobalAnsi(dev);
+			sbyte* devName = (sbyte*)(void*)devPtr;
+			int result = Module1.mp(ins, devName, (ushort)figs, buffer);
+			i = 0;
+			while ((uint)i < figs)
+			{
+				dat[i] = buffer[i];
+				i++;
+			}
+			Module1.free(buffer);
+			Marshal.FreeHGlobal(devPtr);
+			GC.KeepAlive(this);
+			return (ushort)result;
+		}
+
+		public unsafe ushort WriteBuffer(uint IONo, uint IOAdd, uint figs, ushort[] dat)
+		{
+			int i = 0;
+			int result = 0;
+			*(ushort*)((long)ins + 66) = TimeoutSec;
+			ushort* buffer = (ushort*)Module1.malloc(figs * 2u);
+			i = 0;
+			while ((uint)i < figs)
+			{
+				buffer[i] = dat[i];
+				i++;
+			}
+			result = Module1.mu(ins, (ushort)IONo, (ushort)IOAdd, (ushort)figs, buffer);
+			Module1.free(buffer);
+			GC.KeepAlive(this);
+			return (ushort)result;
+		}
+
+		public unsafe ushort ReadBuffer(uint IONo, uint IOAdd, uint figs, ref ushort[] dat)
+		{
+			int i = 0;
+			*(ushort*)((long)ins + 66) = TimeoutSec;
+			ushort* buffer = (ushort*)Module1.malloc(figs * 2u);
+			int result = Module1.mt(ins, (ushort)IONo, (ushort)IOAdd, (ushort)figs, buffer);
+			i = 0;
+			while ((uint)i < figs)
+			{
+				dat[i] = buffer[i];
+				i++;
+			}
+			Module1.free(buffer);
+			GC.KeepAlive(this);
+			return (ushort)result;
+		}
+
+		public unsafe ushort WriteDeviceBlock(string dev, uint figs, ushort[] dat)
+		{
+			int i = 0;
+			*(ushort*)((long)ins + 66) = TimeoutSec;
+			ushort* buffer = (ushort*)Module1.malloc(figs * 2u);
+			i = 0;
+			while ((uint)i < figs)
+			{
+				buffer[i] = dat[i];
+				i++;
+			}
+			IntPtr devPtr = Marshal.StringToHGlobalAnsi(dev);
+			sbyte* devName = (sbyte*)(void*)devPtr;
+			int result = Module1.ms(ins, devName, (ushort)figs, buffer);
+			Module1.free(buffer);
+			Marshal.FreeHGlobal(devPtr);
+			GC.KeepAlive(this);
+			return (ushort)result;
+		}
+
+		public unsafe ushort WriteDeviceRandom(string[] dev, uint figs, ushort[] dat)
+		{
+			int i = 0;
+			int j = 0;
+			*(ushort*)((long)ins + 66) = TimeoutSec;
+			sbyte** names = (sbyte**)Module1.malloc(figs * 4u);
+			i = 0;
+			while ((uint)i < figs)
+			{
+				names[i] = (sbyte*)(void*)Marshal.StringToHGlobalAnsi(dev[i]);
+				i++;
+			}
+			ushort* buffer = (ushort*)Module1.malloc(figs * 2u);
+			i = 0;
+			while ((uint)i < figs)
+			{
+				buffer[i] = dat[i];
+				i++;
+			}
+			int result = Module1.mq(ins, names, (ushort)figs, buffer);
+			j = 0;
+			while ((uint)j < figs)
+			{
+				Marshal.FreeHGlobal((IntPtr)names[j]);
+				j++;
+			}
+			Module1.free(names);
+			Module1.free(buffer);
+			GC.KeepAlive(this);
+			return (ushort)result;
+		}
+
+		public unsafe ushort WriteDeviceRandom(string dev, uint figs, ushort[] dat)
+		{
+			int i = 0;
+			*(ushort*)((long)ins + 66) = TimeoutSec;
+			IntPtr devPtr = Marshal.StringToHGlobalAnsi(dev);
+			sbyte* devName = (sbyte*)(void*)devPtr;
+			ushort* buffer = (ushort*)Module1.malloc(figs * 2u);
+			i = 0;
+			while ((uint)i < figs)
+			{
+				buffer[i] = dat[i];
+				i++;
+			}
+			int result = Module1.mq(ins, devName, (ushort)figs, buffer);
+			Marshal.FreeHGlobal(devPtr);
+			Module1.free(buffer);
+			GC.KeepAlive(this);
+			return (ushort)result;
+		}
+
+		public unsafe ushort SetDevice(string dev, ushort dat)
+		{
+			*(ushort*)((long)ins + 66) = TimeoutSec;
+			IntPtr devPtr = Marshal.StringToHGlobalAnsi(dev);
+			sbyte* devName = (sbyte*)(void*)devPtr;
+			int result = Module1.mw(ins, devName, dat);
+			Marshal.FreeHGlobal(devPtr);
+			GC.KeepAlive(this);
+			return (ushort)result;
+		}
+
+		[HandleProcessCorruptedStateExceptions]
+		protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing)
+		{
+			if (disposing)
+			{
+				DestroyManaged();
+			}
+			else
+			{
+				ReleaseNative();
+			}
+		}
+
+		public void Dispose()
+		{
+			Dispose(disposing: true);
+			GC.SuppressFinalize(this);
+			GC.KeepAlive(this);
+		}
+	}
+}

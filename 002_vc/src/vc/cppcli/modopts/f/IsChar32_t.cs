@@ -1,0 +1,12 @@
+namespace vc.cppcli.modopts.f
+{
+	/// <summary>
+	/// Empty marker type with no members, used only as a type tag.
+	/// </summary>
+	internal class IsChar32_t
+	{
+		public IsChar32_t()
+		{
+		}
+	}
+}

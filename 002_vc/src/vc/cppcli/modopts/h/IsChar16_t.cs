@@ -1,0 +1,12 @@
+namespace vc.cppcli.modopts.h
+{
+	/// <summary>
+	/// Empty marker type with no members, used only as a type tag.
+	/// </summary>
+	internal class IsChar16_t
+	{
+		public IsChar16_t()
+		{
+		}
+	}
+}
