@@ -30,6 +30,15 @@ namespace SimpleGXC
 
 		public ushort TimeoutSec;
 
+		public unsafe MXNET(string IP, ushort Port)
+		{
+			IntPtr ipPtr = Marshal.StringToHGlobalAnsi(IP);
+			sbyte* ipName = (sbyte*)(void*)ipPtr;
+			ins = Module1.mm(ipName, Port);
+			Marshal.FreeHGlobal(ipPtr);
+			GC.KeepAlive(this);
+		}
+
 		private void DestroyManaged()
 		{
 			ReleaseNative();
@@ -91,7 +100,7 @@ namespace SimpleGXC
 			int i = 0;
 			int j = 0;
 			*(ushort*)((long)ins + 66) = TimeoutSec;
-			sbyte** names = (sbyte**)Module1.malloc(figs * 4u);
+			sbyte** names = (sbyte**)Module1.malloc(figs * (uint)sizeof(sbyte*));
 			i = 0;
 			while ((uint)i < figs)
 			{
@@ -198,7 +207,7 @@ namespace SimpleGXC
 			int i = 0;
 			int j = 0;
 			*(ushort*)((long)ins + 66) = TimeoutSec;
-			sbyte** names = (sbyte**)Module1.malloc(figs * 4u);
+			sbyte** names = (sbyte**)Module1.malloc(figs * (uint)sizeof(sbyte*));
 			i = 0;
 			while ((uint)i < figs)
 			{
