@@ -58,10 +58,7 @@ namespace SimpleGXCREFNET_x86
 		/// <summary>Closes the connection if open, and frees the MX when bit 0 of flags is set.</summary>
 		public static void iw(MX* mx, uint flags)
 		{
-			if (mx->sock != IntPtr.Zero)
-			{
-				mo(mx);
-			}
+			mo(mx);
 			if ((flags & 1) != 0)
 			{
 				NativeMemory.Free(mx);
@@ -70,10 +67,7 @@ namespace SimpleGXCREFNET_x86
 
 		public static int mn(MX* mx)
 		{
-			if (mx->sock != IntPtr.Zero)
-			{
-				mo(mx);
-			}
+			mo(mx);
 			Socket sock = new Socket(SocketType.Stream, ProtocolType.Tcp);
 			try
 			{
