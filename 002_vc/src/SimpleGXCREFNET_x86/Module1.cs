@@ -97,27 +97,12 @@ namespace SimpleGXCREFNET_x86
 
 		public static int mr(MX* mx, sbyte* dev, ushort figs, ushort* dat)
 		{
-			BinaryWriter data = Data();
-			int result = Device(new string(dev), data, out _);
-			if (result != NothingErr)
-			{
-				return result;
-			}
-			data.Write(figs);
-			return Exchange(mx, 0x0401, 0, data, (byte*)dat, figs * 2);
+			return Block(mx, new string(dev), figs, dat, write: false);
 		}
 
 		public static int ms(MX* mx, sbyte* dev, ushort figs, ushort* dat)
 		{
-			BinaryWriter data = Data();
-			int result = Device(new string(dev), data, out _);
-			if (result != NothingErr)
-			{
-				return result;
-			}
-			data.Write(figs);
-			data.Write(new ReadOnlySpan<byte>(dat, figs * 2));
-			return Exchange(mx, 0x1401, 0, data, null, 0);
+			return Block(mx, new string(dev), figs, dat, write: true);
 		}
 
 		public static int mp(MX* mx, sbyte** devs, ushort figs, ushort* dat)
@@ -195,6 +180,23 @@ namespace SimpleGXCREFNET_x86
 				names[i] = new string(devs[i]);
 			}
 			return names;
+		}
+
+		private static int Block(MX* mx, string name, ushort figs, ushort* dat, bool write)
+		{
+			BinaryWriter data = Data();
+			int result = Device(name, data, out _);
+			if (result != NothingErr)
+			{
+				return result;
+			}
+			data.Write(figs);
+			if (write)
+			{
+				data.Write(new ReadOnlySpan<byte>(dat, figs * 2));
+				return Exchange(mx, 0x1401, 0, data, null, 0);
+			}
+			return Exchange(mx, 0x0401, 0, data, (byte*)dat, figs * 2);
 		}
 
 		private static int Random(MX* mx, string[] names, ushort figs, ushort* dat, bool write)
