@@ -1,6 +1,6 @@
 using System.Runtime.CompilerServices;
 using System.Runtime.ExceptionServices;
-using b;
+using CrtImplementationDetails;
 using SimpleGXCREFNET_x86;
 using vc.cppcli.attributes.d;
 using vc.cppcli.attributes.e;

@@ -1,7 +1,7 @@
 using System;
 using System.Runtime.ExceptionServices;
 using System.Runtime.InteropServices;
-using b;
+using CrtImplementationDetails;
 using msclr.interop;
 using SimpleGXCREFNET_x86;
 using std;

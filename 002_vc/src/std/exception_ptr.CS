@@ -1,7 +1,7 @@
 using System.Runtime.CompilerServices;
 using System.Runtime.ExceptionServices;
 using System.Runtime.InteropServices;
-using b;
+using CrtImplementationDetails;
 using SimpleGXCREFNET_x86;
 using vc.cppcli.attributes.g;
 using vc.cppcli.attributes.i;

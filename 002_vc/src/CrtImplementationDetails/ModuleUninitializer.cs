@@ -9,7 +9,7 @@ using System.Threading;
 using vc.cppcli.attributes.j;
 using vc.cppcli.modopts.j;
 
-namespace b
+namespace CrtImplementationDetails
 {
 	internal class ModuleUninitializer : Stack
 	{

@@ -5,7 +5,7 @@ using System.Security;
 using System.Security.Permissions;
 using vc.cppcli.attributes.j;
 
-namespace b
+namespace CrtImplementationDetails
 {
 	[Serializable]
 	internal class Exception : System.Exception

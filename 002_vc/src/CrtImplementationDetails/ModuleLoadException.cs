@@ -5,7 +5,7 @@ using System.Security.Permissions;
 using vc.cppcli.attributes.j;
 using vc.cppcli.modopts.j;
 
-namespace b
+namespace CrtImplementationDetails
 {
 	[Serializable]
 	internal class ModuleLoadException : System.Exception
