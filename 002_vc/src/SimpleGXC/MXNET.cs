@@ -34,7 +34,7 @@ namespace SimpleGXC
 		{
 			IntPtr ipPtr = Marshal.StringToHGlobalAnsi(IP);
 			sbyte* ipName = (sbyte*)(void*)ipPtr;
-			ins = Module1.mm(ipName, Port);
+			ins = Module1.CreateMX(ipName, Port);
 			Marshal.FreeHGlobal(ipPtr);
 			GC.KeepAlive(this);
 		}
@@ -49,7 +49,7 @@ namespace SimpleGXC
 			MX* native = ins;
 			if (native != null)
 			{
-				Module1.iw(native, 3u);
+				Module1.DestroyMX(native, 3u);
 			}
 			GC.Collect();
 			GC.KeepAlive(this);
@@ -63,14 +63,14 @@ namespace SimpleGXC
 
 		public unsafe ushort SockOpen()
 		{
-			ushort result = (ushort)Module1.mn(ins);
+			ushort result = (ushort)Module1.SockOpen(ins);
 			GC.KeepAlive(this);
 			return result;
 		}
 
 		public unsafe ushort SockClose()
 		{
-			ushort result = (ushort)Module1.mo(ins);
+			ushort result = (ushort)Module1.SockClose(ins);
 			GC.KeepAlive(this);
 			return result;
 		}
@@ -82,7 +82,7 @@ namespace SimpleGXC
 			ushort* buffer = (ushort*)Module1.malloc(figs * 2u);
 			IntPtr devPtr = Marshal.StringToHGlobalAnsi(dev);
 			sbyte* devName = (sbyte*)(void*)devPtr;
-			int result = Module1.mr(ins, devName, (ushort)figs, buffer);
+			int result = Module1.ReadDeviceBlock(ins, devName, (ushort)figs, buffer);
 			i = 0;
 			while ((uint)i < figs)
 			{
@@ -108,7 +108,7 @@ namespace SimpleGXC
 				i++;
 			}
 			ushort* buffer = (ushort*)Module1.malloc(figs * 2u);
-			int result = Module1.mp(ins, names, (ushort)figs, buffer);
+			int result = Module1.ReadDeviceRandom(ins, names, (ushort)figs, buffer);
 			i = 0;
 			while ((uint)i < figs)
 			{
@@ -134,7 +134,7 @@ namespace SimpleGXC
 			ushort* buffer = (ushort*)Module1.malloc(figs * 2u);
 			IntPtr devPtr = Marshal.StringToHGlobalAnsi(dev);
 			sbyte* devName = (sbyte*)(void*)devPtr;
-			int result = Module1.mp(ins, devName, (ushort)figs, buffer);
+			int result = Module1.ReadDeviceRandom(ins, devName, (ushort)figs, buffer);
 			i = 0;
 			while ((uint)i < figs)
 			{
@@ -159,7 +159,7 @@ namespace SimpleGXC
 				buffer[i] = dat[i];
 				i++;
 			}
-			result = Module1.mu(ins, (ushort)IONo, (ushort)IOAdd, (ushort)figs, buffer);
+			result = Module1.WriteBuffer(ins, (ushort)IONo, (ushort)IOAdd, (ushort)figs, buffer);
 			Module1.free(buffer);
 			GC.KeepAlive(this);
 			return (ushort)result;
@@ -170,7 +170,7 @@ namespace SimpleGXC
 			int i = 0;
 			*(ushort*)((long)ins + 66) = TimeoutSec;
 			ushort* buffer = (ushort*)Module1.malloc(figs * 2u);
-			int result = Module1.mt(ins, (ushort)IONo, (ushort)IOAdd, (ushort)figs, buffer);
+			int result = Module1.ReadBuffer(ins, (ushort)IONo, (ushort)IOAdd, (ushort)figs, buffer);
 			i = 0;
 			while ((uint)i < figs)
 			{
@@ -195,7 +195,7 @@ namespace SimpleGXC
 			}
 			IntPtr devPtr = Marshal.StringToHGlobalAnsi(dev);
 			sbyte* devName = (sbyte*)(void*)devPtr;
-			int result = Module1.ms(ins, devName, (ushort)figs, buffer);
+			int result = Module1.WriteDeviceBlock(ins, devName, (ushort)figs, buffer);
 			Module1.free(buffer);
 			Marshal.FreeHGlobal(devPtr);
 			GC.KeepAlive(this);
@@ -221,7 +221,7 @@ namespace SimpleGXC
 				buffer[i] = dat[i];
 				i++;
 			}
-			int result = Module1.mq(ins, names, (ushort)figs, buffer);
+			int result = Module1.WriteDeviceRandom(ins, names, (ushort)figs, buffer);
 			j = 0;
 			while ((uint)j < figs)
 			{
@@ -247,7 +247,7 @@ namespace SimpleGXC
 				buffer[i] = dat[i];
 				i++;
 			}
-			int result = Module1.mq(ins, devName, (ushort)figs, buffer);
+			int result = Module1.WriteDeviceRandom(ins, devName, (ushort)figs, buffer);
 			Marshal.FreeHGlobal(devPtr);
 			Module1.free(buffer);
 			GC.KeepAlive(this);
@@ -259,7 +259,7 @@ namespace SimpleGXC
 			*(ushort*)((long)ins + 66) = TimeoutSec;
 			IntPtr devPtr = Marshal.StringToHGlobalAnsi(dev);
 			sbyte* devName = (sbyte*)(void*)devPtr;
-			int result = Module1.mw(ins, devName, dat);
+			int result = Module1.SetDevice(ins, devName, dat);
 			Marshal.FreeHGlobal(devPtr);
 			GC.KeepAlive(this);
 			return (ushort)result;

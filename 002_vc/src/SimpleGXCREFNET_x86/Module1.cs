@@ -33,18 +33,13 @@ namespace SimpleGXCREFNET_x86
 			NativeMemory.Free(ptr);
 		}
 
-		public static void my(sbyte* ptr)
-		{
-			NativeMemory.Free(ptr);
-		}
-
-		public static void hz(exception_ptr* ptr)
+		public static void ExceptionPtrDestroy(exception_ptr* ptr)
 		{
 			*ptr = default(exception_ptr);
 		}
 
-		/// <summary>Allocates an MX for the PLC at IP:Port; the connection is made by mn.</summary>
-		public static MX* mm(sbyte* IP, ushort Port)
+		/// <summary>Allocates an MX for the PLC at IP:Port; the connection is made by SockOpen.</summary>
+		public static MX* CreateMX(sbyte* IP, ushort Port)
 		{
 			MX* mx = (MX*)NativeMemory.AllocZeroed((nuint)sizeof(MX));
 			for (int i = 0; i < 63 && IP[i] != 0; i++)
@@ -56,18 +51,18 @@ namespace SimpleGXCREFNET_x86
 		}
 
 		/// <summary>Closes the connection if open, and frees the MX when bit 0 of flags is set.</summary>
-		public static void iw(MX* mx, uint flags)
+		public static void DestroyMX(MX* mx, uint flags)
 		{
-			mo(mx);
+			SockClose(mx);
 			if ((flags & 1) != 0)
 			{
 				NativeMemory.Free(mx);
 			}
 		}
 
-		public static int mn(MX* mx)
+		public static int SockOpen(MX* mx)
 		{
-			mo(mx);
+			SockClose(mx);
 			Socket sock = new Socket(SocketType.Stream, ProtocolType.Tcp);
 			try
 			{
@@ -82,7 +77,7 @@ namespace SimpleGXCREFNET_x86
 			return NothingErr;
 		}
 
-		public static int mo(MX* mx)
+		public static int SockClose(MX* mx)
 		{
 			if (mx->sock == IntPtr.Zero)
 			{
@@ -95,38 +90,38 @@ namespace SimpleGXCREFNET_x86
 			return NothingErr;
 		}
 
-		public static int mr(MX* mx, sbyte* dev, ushort figs, ushort* dat)
+		public static int ReadDeviceBlock(MX* mx, sbyte* dev, ushort figs, ushort* dat)
 		{
 			return Block(mx, new string(dev), figs, dat, write: false);
 		}
 
-		public static int ms(MX* mx, sbyte* dev, ushort figs, ushort* dat)
+		public static int WriteDeviceBlock(MX* mx, sbyte* dev, ushort figs, ushort* dat)
 		{
 			return Block(mx, new string(dev), figs, dat, write: true);
 		}
 
-		public static int mp(MX* mx, sbyte** devs, ushort figs, ushort* dat)
+		public static int ReadDeviceRandom(MX* mx, sbyte** devs, ushort figs, ushort* dat)
 		{
 			return Random(mx, Names(devs, figs), figs, dat, write: false);
 		}
 
-		public static int mp(MX* mx, sbyte* devList, ushort figs, ushort* dat)
+		public static int ReadDeviceRandom(MX* mx, sbyte* devList, ushort figs, ushort* dat)
 		{
 			return Random(mx, new string(devList).Split('\n'), figs, dat, write: false);
 		}
 
-		public static int mq(MX* mx, sbyte** devs, ushort figs, ushort* dat)
+		public static int WriteDeviceRandom(MX* mx, sbyte** devs, ushort figs, ushort* dat)
 		{
 			return Random(mx, Names(devs, figs), figs, dat, write: true);
 		}
 
-		public static int mq(MX* mx, sbyte* devList, ushort figs, ushort* dat)
+		public static int WriteDeviceRandom(MX* mx, sbyte* devList, ushort figs, ushort* dat)
 		{
 			return Random(mx, new string(devList).Split('\n'), figs, dat, write: true);
 		}
 
 		/// <summary>Writes one point: a word to a word device, else ON (dat not 0) or OFF in bit units.</summary>
-		public static int mw(MX* mx, sbyte* dev, ushort dat)
+		public static int SetDevice(MX* mx, sbyte* dev, ushort dat)
 		{
 			BinaryWriter data = Data();
 			int result = Device(new string(dev), data, out bool word);
@@ -146,12 +141,12 @@ namespace SimpleGXCREFNET_x86
 			return Exchange(mx, 0x1401, (ushort)(word ? 0 : 1), data, null, 0);
 		}
 
-		public static int mt(MX* mx, ushort IONo, ushort IOAdd, ushort figs, ushort* dat)
+		public static int ReadBuffer(MX* mx, ushort IONo, ushort IOAdd, ushort figs, ushort* dat)
 		{
 			return Exchange(mx, 0x0613, 0, Buffer(IONo, IOAdd, figs), (byte*)dat, figs * 2);
 		}
 
-		public static int mu(MX* mx, ushort IONo, ushort IOAdd, ushort figs, ushort* dat)
+		public static int WriteBuffer(MX* mx, ushort IONo, ushort IOAdd, ushort figs, ushort* dat)
 		{
 			BinaryWriter data = Buffer(IONo, IOAdd, figs);
 			data.Write(new ReadOnlySpan<byte>(dat, figs * 2));

@@ -19,7 +19,7 @@ namespace std
 		[SpecialName]
 		public static unsafe void Destroy(exception_ptr* ptr)
 		{
-			Module1.hz(ptr);
+			Module1.ExceptionPtrDestroy(ptr);
 		}
 	}
 }

@@ -5,7 +5,7 @@ using System.Runtime.InteropServices;
 namespace msclr.interop
 {
 	/// <summary>
-	/// Holds one native narrow string and frees it through Module1.my when disposed, whether by
+	/// Holds one native narrow string and frees it through Module1.free when disposed, whether by
 	/// Dispose or by the non-disposing path.
 	/// </summary>
 	internal class context_node_char_ptr : context_node_base, IDisposable
@@ -14,7 +14,7 @@ namespace msclr.interop
 
 		private unsafe void ReleaseNative()
 		{
-			SimpleGXCREFNET_x86.Module1.my(_ptr);
+			SimpleGXCREFNET_x86.Module1.free(_ptr);
 			// Keeps this object alive until the native release returns, so a finalizer cannot run
 			// while _ptr is in use.
 			GC.KeepAlive(this);
