@@ -46,10 +46,9 @@ namespace SimpleGXC
 
 		private unsafe void ReleaseNative()
 		{
-			MX* native = ins;
-			if (native != null)
+			if (ins != null)
 			{
-				Module1.DestroyMX(native, 3u);
+				Module1.DestroyMX(ins, 3u);
 			}
 			GC.Collect();
 			GC.KeepAlive(this);
@@ -78,7 +77,7 @@ namespace SimpleGXC
 		public unsafe ushort ReadDeviceBlock(string dev, uint figs, ref ushort[] dat)
 		{
 			int i = 0;
-			*(ushort*)((long)ins + 66) = TimeoutSec;
+			ins->timeout = TimeoutSec;
 			ushort* buffer = (ushort*)Module1.malloc(figs * 2u);
 			IntPtr devPtr = Marshal.StringToHGlobalAnsi(dev);
 			sbyte* devName = (sbyte*)(void*)devPtr;
@@ -99,7 +98,7 @@ namespace SimpleGXC
 		{
 			int i = 0;
 			int j = 0;
-			*(ushort*)((long)ins + 66) = TimeoutSec;
+			ins->timeout = TimeoutSec;
 			sbyte** names = (sbyte**)Module1.malloc(figs * (uint)sizeof(sbyte*));
 			i = 0;
 			while ((uint)i < figs)
@@ -130,7 +129,7 @@ namespace SimpleGXC
 		public unsafe ushort ReadDeviceRandom(string dev, uint figs, ref ushort[] dat)
 		{
 			int i = 0;
-			*(ushort*)((long)ins + 66) = TimeoutSec;
+			ins->timeout = TimeoutSec;
 			ushort* buffer = (ushort*)Module1.malloc(figs * 2u);
 			IntPtr devPtr = Marshal.StringToHGlobalAnsi(dev);
 			sbyte* devName = (sbyte*)(void*)devPtr;
@@ -151,7 +150,7 @@ namespace SimpleGXC
 		{
 			int i = 0;
 			int result = 0;
-			*(ushort*)((long)ins + 66) = TimeoutSec;
+			ins->timeout = TimeoutSec;
 			ushort* buffer = (ushort*)Module1.malloc(figs * 2u);
 			i = 0;
 			while ((uint)i < figs)
@@ -168,7 +167,7 @@ namespace SimpleGXC
 		public unsafe ushort ReadBuffer(uint IONo, uint IOAdd, uint figs, ref ushort[] dat)
 		{
 			int i = 0;
-			*(ushort*)((long)ins + 66) = TimeoutSec;
+			ins->timeout = TimeoutSec;
 			ushort* buffer = (ushort*)Module1.malloc(figs * 2u);
 			int result = Module1.ReadBuffer(ins, (ushort)IONo, (ushort)IOAdd, (ushort)figs, buffer);
 			i = 0;
@@ -185,7 +184,7 @@ namespace SimpleGXC
 		public unsafe ushort WriteDeviceBlock(string dev, uint figs, ushort[] dat)
 		{
 			int i = 0;
-			*(ushort*)((long)ins + 66) = TimeoutSec;
+			ins->timeout = TimeoutSec;
 			ushort* buffer = (ushort*)Module1.malloc(figs * 2u);
 			i = 0;
 			while ((uint)i < figs)
@@ -206,7 +205,7 @@ namespace SimpleGXC
 		{
 			int i = 0;
 			int j = 0;
-			*(ushort*)((long)ins + 66) = TimeoutSec;
+			ins->timeout = TimeoutSec;
 			sbyte** names = (sbyte**)Module1.malloc(figs * (uint)sizeof(sbyte*));
 			i = 0;
 			while ((uint)i < figs)
@@ -237,7 +236,7 @@ namespace SimpleGXC
 		public unsafe ushort WriteDeviceRandom(string dev, uint figs, ushort[] dat)
 		{
 			int i = 0;
-			*(ushort*)((long)ins + 66) = TimeoutSec;
+			ins->timeout = TimeoutSec;
 			IntPtr devPtr = Marshal.StringToHGlobalAnsi(dev);
 			sbyte* devName = (sbyte*)(void*)devPtr;
 			ushort* buffer = (ushort*)Module1.malloc(figs * 2u);
@@ -256,7 +255,7 @@ namespace SimpleGXC
 
 		public unsafe ushort SetDevice(string dev, ushort dat)
 		{
-			*(ushort*)((long)ins + 66) = TimeoutSec;
+			ins->timeout = TimeoutSec;
 			IntPtr devPtr = Marshal.StringToHGlobalAnsi(dev);
 			sbyte* devName = (sbyte*)(void*)devPtr;
 			int result = Module1.SetDevice(ins, devName, dat);
