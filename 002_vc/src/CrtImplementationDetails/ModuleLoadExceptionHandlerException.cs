@@ -41,18 +41,13 @@ namespace CrtImplementationDetails
 
 		public override string ToString()
 		{
-			string text = ((InnerException == null) ? string.Empty : InnerException.ToString());
-			string text2 = ((NestedException == null) ? string.Empty : NestedException.ToString());
+			string inner = ((InnerException == null) ? string.Empty : InnerException.ToString());
+			string nested = ((NestedException == null) ? string.Empty : NestedException.ToString());
 			object[] array = new object[4];
 			array[0] = GetType();
-			object[] array2 = array;
-			string message = Message;
-			object obj = message ?? string.Empty;
-			array2[1] = obj;
-			string text3 = text ?? string.Empty;
-			array2[2] = text3;
-			string text4 = text2 ?? string.Empty;
-			array2[3] = text4;
+			array[1] = Message ?? string.Empty;
+			array[2] = inner ?? string.Empty;
+			array[3] = nested ?? string.Empty;
 			string result = string.Format(formatString, array);
 			GC.KeepAlive(this);
 			return result;

@@ -16,8 +16,8 @@ namespace msclr.interop
 		{
 			// The caller's pointer stays valid only until this node is disposed; a null string
 			// gives a zero handle.
-			IntPtr intPtr = (_ip = Marshal.StringToHGlobalUni(_from_object));
-			*_to_object = (char*)intPtr.ToPointer();
+			_ip = Marshal.StringToHGlobalUni(_from_object);
+			*_to_object = (char*)_ip.ToPointer();
 			GC.KeepAlive(this);
 		}
 

@@ -20,12 +20,10 @@ namespace msclr.interop
 		private void CleanUp()
 		{
 			IDisposable disposable = null;
-			object value = null;
 			LinkedList<object>.Enumerator enumerator = _clean_up_list.GetEnumerator();
 			while (enumerator.MoveNext())
 			{
-				value = enumerator.Current;
-				disposable = value as IDisposable;
+				disposable = enumerator.Current as IDisposable;
 				// Entries that are not IDisposable are skipped, so the list may hold any object.
 				if (disposable != null)
 				{
