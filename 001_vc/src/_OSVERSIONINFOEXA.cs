@@ -9,5 +9,5 @@ using System.Runtime.InteropServices;
 [NativeCppClass]
 internal struct _OSVERSIONINFOEXA
 {
-    private int xf;
+    private int alignmentMember;
 }

@@ -9,5 +9,5 @@ using System.Runtime.InteropServices;
 [NativeCppClass]
 internal struct _OSVERSIONINFOEXW
 {
-    private int xc;
+    private int alignmentMember;
 }
